@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
-using Dart.PowerTCP.Telnet;
 using Dart.PowerTCP.Emulation;
 
 namespace Dart.PowerTCP.Emulation
