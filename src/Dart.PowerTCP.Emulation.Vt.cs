@@ -1,12 +1,11 @@
 internal partial class Module
 {
-    [System.Runtime.InteropServices.DllImport("gdi32", EntryPoint = "EnumFontFamiliesExA")]
-    public static extern unsafe int EnumFontFamiliesExA(DeviceContext* p0, tagLOGFONTA* p1, FontEnumProc p2, int p3, uint p4);
+    public static unsafe int EnumFontFamiliesExA(DeviceContext* p0, tagLOGFONTA* p1, FontEnumProc p2, int p3, uint p4) => NativeStandIn.Gdi.EnumFontFamilies((record, type) => p2((tagENUMLOGFONTEXA*)record, null, type, p3));
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int FreeMemory(void* p0);
+    public static unsafe int FreeMemory(void* p0) => NativeStandIn.Gdi.Delete((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -41,12 +40,12 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe DeviceContext* GetWindowDeviceContext(WindowHandle* p0);
+    public static unsafe DeviceContext* GetWindowDeviceContext(WindowHandle* p0) => (DeviceContext*)NativeStandIn.Gdi.WindowDc((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe void* SelectGdiObject(DeviceContext* p0, void* p1);
+    public static unsafe void* SelectGdiObject(DeviceContext* p0, void* p1) => (void*)NativeStandIn.Gdi.Select((int)p0, (int)p1);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -56,7 +55,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int DestroyWindowHandle(WindowHandle* p0);
+    public static unsafe int DestroyWindowHandle(WindowHandle* p0) => NativeStandIn.User.Destroy((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -66,7 +65,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int PostMessageNative(WindowHandle* p0, uint p1, uint p2, int p3);
+    public static unsafe int PostMessageNative(WindowHandle* p0, uint p1, uint p2, int p3) => NativeStandIn.User.Post((int)p0, p1, p2, p3);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -91,7 +90,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int IsWindowEnabledNative(WindowHandle* p0);
+    public static unsafe int IsWindowEnabledNative(WindowHandle* p0) => NativeStandIn.User.Exists((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -121,27 +120,27 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe void LeaveCriticalSectionNative(_RTL_CRITICAL_SECTION* p0);
+    public static unsafe void LeaveCriticalSectionNative(_RTL_CRITICAL_SECTION* p0) => NativeStandIn.Kernel.LeaveSection(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe void EnterCriticalSectionNative(_RTL_CRITICAL_SECTION* p0);
+    public static unsafe void EnterCriticalSectionNative(_RTL_CRITICAL_SECTION* p0) => NativeStandIn.Kernel.EnterSection(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern void SleepNative(uint p0);
+    public static void SleepNative(uint p0) => NativeStandIn.Kernel.Sleep(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int IsWindowNative(WindowHandle* p0);
+    public static unsafe int IsWindowNative(WindowHandle* p0) => NativeStandIn.User.Exists((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int SetWindowLongNative(WindowHandle* p0, int p1, int p2, int p3);
+    public static unsafe int SetWindowLongNative(WindowHandle* p0, int p1, int p2, int p3) => NativeStandIn.User.SetScrollPosition((int)p0, p1, p2);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -156,12 +155,12 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int InvalidateRectNative(WindowHandle* p0, tagRECT* p1, int p2);
+    public static unsafe int InvalidateRectNative(WindowHandle* p0, tagRECT* p1, int p2) => NativeStandIn.User.Invalidate((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int UpdateWindowNative(WindowHandle* p0);
+    public static unsafe int UpdateWindowNative(WindowHandle* p0) => NativeStandIn.User.Exists((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -216,22 +215,22 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe HFONT__* CreateFontIndirectNative(tagLOGFONTA* p0);
+    public static unsafe HFONT__* CreateFontIndirectNative(tagLOGFONTA* p0) => (HFONT__*)NativeStandIn.Gdi.CreateFont(new string(p0->lfFaceName), p0->lfHeight, p0->lfWidth, p0->lfWeight, p0->lfItalic != 0, p0->lfUnderline != 0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int ReleaseDcNative(WindowHandle* p0, DeviceContext* p1);
+    public static unsafe int ReleaseDcNative(WindowHandle* p0, DeviceContext* p1) => NativeStandIn.Gdi.Delete((int)p1);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe void GlobalFreeNative(void* p0);
+    public static unsafe void GlobalFreeNative(void* p0) => NativeStandIn.Kernel.GlobalFree(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe void* GlobalAllocNative(uint p0);
+    public static unsafe void* GlobalAllocNative(uint p0) => NativeStandIn.Kernel.GlobalAlloc(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -241,17 +240,17 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int TextOutWideNative(DeviceContext* p0, int p1, int p2, ushort* p3, int p4);
+    public static unsafe int TextOutWideNative(DeviceContext* p0, int p1, int p2, ushort* p3, int p4) => NativeStandIn.Gdi.TextOut((int)p0, p1, p2, new string((char*)p3, 0, p4));
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int GetTextMetricsNative(DeviceContext* p0, tagTEXTMETRICA* p1);
+    public static unsafe int GetTextMetricsNative(DeviceContext* p0, tagTEXTMETRICA* p1) => NativeStandIn.Gdi.TextMetrics((int)p0, out p1->tmHeight, out p1->tmAveCharWidth);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe uint SetTextAlignNative(DeviceContext* p0, uint p1);
+    public static unsafe uint SetTextAlignNative(DeviceContext* p0, uint p1) => NativeStandIn.Gdi.SetBackColor((int)p0, p1);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -267,7 +266,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int MoveWindowNative(WindowHandle* p0, int p1, int p2, int p3, int p4, int p5);
+    public static unsafe int MoveWindowNative(WindowHandle* p0, int p1, int p2, int p3, int p4, int p5) => NativeStandIn.User.Move((int)p0, p1, p2, p3, p4);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -302,12 +301,12 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe sbyte* FindCharNative(sbyte* p0, int p1);
+    public static unsafe sbyte* FindCharNative(sbyte* p0, int p1) => NativeStandIn.Kernel.FindChar(p0, p1);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern short GetKeyStateNative(int p0);
+    public static short GetKeyStateNative(int p0) => NativeStandIn.User.KeyState(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -323,12 +322,12 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int SetTimerNative(WindowHandle* p0, int p1);
+    public static unsafe int SetTimerNative(WindowHandle* p0, int p1) => NativeStandIn.User.SetTimer((int)p0, p1);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int DestroyCaretNative(WindowHandle* p0);
+    public static unsafe int DestroyCaretNative(WindowHandle* p0) => NativeStandIn.User.DestroyCaret((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -389,7 +388,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe uint GetPrivateProfileStringNative(sbyte* p0, sbyte* p1, sbyte* p2, sbyte* p3, uint p4);
+    public static unsafe uint GetPrivateProfileStringNative(sbyte* p0, sbyte* p1, sbyte* p2, sbyte* p3, uint p4) => NativeStandIn.Printer.ProfileString(new string(p0), new string(p1), p2 == null ? null : new string(p2), p3, p4);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -429,7 +428,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int SaveDcNative(DeviceContext* p0);
+    public static unsafe int SaveDcNative(DeviceContext* p0) => NativeStandIn.Printer.EndPage((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -450,7 +449,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int EndPageNative(DeviceContext* p0);
+    public static unsafe int EndPageNative(DeviceContext* p0) => NativeStandIn.Gdi.Delete((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -460,17 +459,17 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe DeviceContext* CreateDcNative(sbyte* p0, sbyte* p1, sbyte* p2, _devicemodeA* p3);
+    public static unsafe DeviceContext* CreateDcNative(sbyte* p0, sbyte* p1, sbyte* p2, _devicemodeA* p3) => (DeviceContext*)NativeStandIn.Printer.CreateDc(p0 == null ? null : new string(p0), p1 == null ? null : new string(p1));
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int EndDocNative(DeviceContext* p0);
+    public static unsafe int EndDocNative(DeviceContext* p0) => NativeStandIn.Printer.EndDocument((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int TextOutNative(DeviceContext* p0, int p1, int p2, sbyte* p3, int p4);
+    public static unsafe int TextOutNative(DeviceContext* p0, int p1, int p2, sbyte* p3, int p4) => NativeStandIn.Gdi.TextOut((int)p0, p1, p2, new string(p3, 0, p4));
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -496,7 +495,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int StartDocNative(DeviceContext* p0, _DOCINFOA* p1);
+    public static unsafe int StartDocNative(DeviceContext* p0, _DOCINFOA* p1) => NativeStandIn.Printer.StartDocument((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -536,27 +535,27 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe uint GetPixelNative(DeviceContext* p0, uint p1);
+    public static unsafe uint GetPixelNative(DeviceContext* p0, uint p1) => NativeStandIn.Gdi.SetTextColor((int)p0, p1);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe HBRUSH__* CreateSolidBrushNative(uint p0);
+    public static unsafe HBRUSH__* CreateSolidBrushNative(uint p0) => (HBRUSH__*)NativeStandIn.Gdi.CreateBrush(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern uint GetSysColorNative(int p0);
+    public static uint GetSysColorNative(int p0) => NativeStandIn.User.SystemColor(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe void* GetSysIconNative(int p0);
+    public static unsafe void* GetSysIconNative(int p0) => (void*)NativeStandIn.Gdi.StockObject(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe uint SetBkColorNative(DeviceContext* p0, uint p1);
+    public static unsafe uint SetBkColorNative(DeviceContext* p0, uint p1) => p1;
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -577,7 +576,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int DrawBitmapNative(WindowHandle* p0, HBITMAP__* p1, int p2, int p3);
+    public static unsafe int DrawBitmapNative(WindowHandle* p0, HBITMAP__* p1, int p2, int p3) => NativeStandIn.User.CreateCaret((int)p0, p2, p3);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -597,7 +596,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe void InitializeCriticalSectionNative(_RTL_CRITICAL_SECTION* p0);
+    public static unsafe void InitializeCriticalSectionNative(_RTL_CRITICAL_SECTION* p0) => NativeStandIn.Kernel.DeleteSection(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -637,8 +636,8 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe WindowHandle* CreateWindowExNative(uint p0, ushort* p1, ushort* p2, uint p3, int p4, int p5, int p6, 
-        int p7, WindowHandle* p8, HMENU__* p9, HINSTANCE__* p10, void* p11);
+    public static unsafe WindowHandle* CreateWindowExNative(uint p0, ushort* p1, ushort* p2, uint p3, int p4, int p5, int p6, 
+        int p7, WindowHandle* p8, HMENU__* p9, HINSTANCE__* p10, void* p11) => (WindowHandle*)NativeStandIn.User.CreateWindow(new string((char*)p1), p6, p7, (int)p8, p11);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -685,7 +684,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int FillRectWithBrushNative(DeviceContext* p0, tagRECT* p1, HBRUSH__* p2);
+    public static unsafe int FillRectWithBrushNative(DeviceContext* p0, tagRECT* p1, HBRUSH__* p2) => NativeStandIn.Gdi.FillRectangle((int)p0, p1->left, p1->top, p1->right, p1->bottom, (int)p2);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -700,12 +699,12 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int EndPaintNative(WindowHandle* p0, tagPAINTSTRUCT* p1);
+    public static unsafe int EndPaintNative(WindowHandle* p0, tagPAINTSTRUCT* p1) => NativeStandIn.Gdi.Delete((int)p1->hdc);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe DeviceContext* BeginPaintNative(WindowHandle* p0, tagPAINTSTRUCT* p1);
+    public static unsafe DeviceContext* BeginPaintNative(WindowHandle* p0, tagPAINTSTRUCT* p1) => p1->hdc = (DeviceContext*)NativeStandIn.Gdi.BeginPaint((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -725,17 +724,17 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int SetCaretPosNative(WindowHandle* p0, int p1, int p2);
+    public static unsafe int SetCaretPosNative(WindowHandle* p0, int p1, int p2) => NativeStandIn.User.SetCaretPosition((int)p0, p1, p2);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int SetCaretVisibleNative(WindowHandle* p0, int p1);
+    public static unsafe int SetCaretVisibleNative(WindowHandle* p0, int p1) => NativeStandIn.User.ShowCaret((int)p0, p1);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe void DeleteCriticalSectionNative(_RTL_CRITICAL_SECTION* p0);
+    public static unsafe void DeleteCriticalSectionNative(_RTL_CRITICAL_SECTION* p0) => NativeStandIn.Kernel.DeleteSection(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -750,7 +749,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe ushort RegisterClassWNative(tagWNDCLASSW* p0);
+    public static unsafe ushort RegisterClassWNative(tagWNDCLASSW* p0) => NativeStandIn.User.RegisterClass(new string((char*)p0->lpszClassName), (System.IntPtr)p0->lpfnWndProc);
 
 
     public static double PowerOf(double value, double exponent)

@@ -1,0 +1,218 @@
+// Stand-in for the Windows user calls the module makes: window classes, child windows whose
+// messages reach the class's window procedure, posting, invalidation, scroll positions, caret,
+// timers, key state and system colours, over Mono's Windows Forms. Not the Windows code.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace NativeStandIn
+{
+	[UnmanagedFunctionPointer( CallingConvention.StdCall )]
+	public delegate int WindowProcedure( int window, uint message, uint wParam, int lParam );
+
+	public static unsafe class User
+	{
+		static readonly Dictionary<string, WindowProcedure> classes = new Dictionary<string, WindowProcedure>();
+
+		public static ushort RegisterClass( string name, IntPtr procedure )
+		{
+			classes[name] = (WindowProcedure)Marshal.GetDelegateForFunctionPointer( procedure, typeof( WindowProcedure ) );
+			return (ushort)classes.Count;
+		}
+
+		/// <summary>
+		/// Makes a child control of the class inside the parent's control; WM_CREATE reaches the
+		/// procedure before this returns, its lParam pointing at a block whose first field is param.
+		/// </summary>
+		public static int CreateWindow( string className, int width, int height, int parent, void* param )
+		{
+			WindowProcedure procedure;
+			if ( !classes.TryGetValue( className, out procedure ) ) return 0;
+			Control owner = Control.FromHandle( new IntPtr( parent ) );
+			ChildWindow child = new ChildWindow( procedure );
+			if ( width > 0 && height > 0 ) child.Size = new Size( width, height );
+			else if ( owner != null ) child.Size = owner.ClientSize;
+			int handle = child.Handle.ToInt32();
+			void* create = Kernel.GlobalAlloc( 48 );
+			*(int*)create = (int)param;
+			procedure( handle, 1, 0, (int)create );
+			Kernel.GlobalFree( create );
+			if ( owner != null ) owner.Controls.Add( child );
+			return handle;
+		}
+
+		internal static ChildWindow Find( int window )
+		{
+			ChildWindow child = window == 0 ? null : Control.FromHandle( new IntPtr( window ) ) as ChildWindow;
+			return child != null && !child.IsDisposed ? child : null;
+		}
+
+		public static int Exists( int window ) { return Find( window ) != null ? 1 : 0; }
+
+		public static int Post( int window, uint message, uint wParam, int lParam )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null || !child.IsHandleCreated ) return 0;
+			child.BeginInvoke( (MethodInvoker)delegate { if ( !child.IsDisposed ) child.Procedure( window, message, wParam, lParam ); } );
+			return 1;
+		}
+
+		public static int Send( int window, uint message, uint wParam, int lParam )
+		{
+			ChildWindow child = Find( window );
+			return child == null ? 0 : child.Procedure( window, message, wParam, lParam );
+		}
+
+		public static int Invalidate( int window )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null ) return 0;
+			child.Invalidate();
+			return 1;
+		}
+
+		public static int Destroy( int window )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null ) return 0;
+			child.Dispose();
+			return 1;
+		}
+
+		public static int Move( int window, int x, int y, int width, int height )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null ) return 0;
+			child.SetBounds( x, y, width, height );
+			return 1;
+		}
+
+		/// <summary>
+		/// Sets the scroll position of bar 0 (horizontal) or 1 (vertical); returns the old one.
+		/// </summary>
+		public static int SetScrollPosition( int window, int bar, int position )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null ) return 0;
+			int old = child.ScrollPositions[bar & 1];
+			child.ScrollPositions[bar & 1] = position;
+			return old;
+		}
+
+		public static int CreateCaret( int window, int width, int height )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null ) return 0;
+			child.Caret.Size = new Size( width, height );
+			child.Invalidate();
+			return 1;
+		}
+
+		public static int DestroyCaret( int window )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null ) return 0;
+			child.Caret = Rectangle.Empty;
+			child.CaretShown = false;
+			return 1;
+		}
+
+		public static int SetCaretPosition( int window, int x, int y )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null ) return 0;
+			child.Caret.Location = new Point( x, y );
+			child.Invalidate();
+			return 1;
+		}
+
+		public static int ShowCaret( int window, int shown )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null ) return 0;
+			child.CaretShown = shown != 0;
+			child.Invalidate();
+			return 1;
+		}
+
+		/// <summary>
+		/// Sends WM_TIMER (0x113) to the window every interval.
+		/// </summary>
+		public static int SetTimer( int window, int interval )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null ) return 0;
+			Timer timer = new Timer { Interval = Math.Max( 1, interval ) };
+			timer.Tick += delegate { if ( child.IsDisposed ) timer.Dispose(); else child.Procedure( window, 0x113, 1, 0 ); };
+			child.Disposed += delegate { timer.Dispose(); };
+			timer.Start();
+			return 1;
+		}
+
+		/// <summary>
+		/// Shift (16), Control (17) and Alt (18): negative while held.
+		/// </summary>
+		public static short KeyState( int key )
+		{
+			Keys modifiers = Control.ModifierKeys;
+			bool down = key == 16 ? ( modifiers & Keys.Shift ) != 0 : key == 17 ? ( modifiers & Keys.Control ) != 0 : key == 18 && ( modifiers & Keys.Alt ) != 0;
+			return down ? (short)-32768 : (short)0;
+		}
+
+		static readonly Color[] systemColors = {
+			SystemColors.ScrollBar, SystemColors.Desktop, SystemColors.ActiveCaption, SystemColors.InactiveCaption, SystemColors.Menu,
+			SystemColors.Window, SystemColors.WindowFrame, SystemColors.MenuText, SystemColors.WindowText, SystemColors.ActiveCaptionText,
+			SystemColors.ActiveBorder, SystemColors.InactiveBorder, SystemColors.AppWorkspace, SystemColors.Highlight, SystemColors.HighlightText,
+			SystemColors.Control, SystemColors.ControlDark, SystemColors.GrayText, SystemColors.ControlText, SystemColors.InactiveCaptionText,
+			SystemColors.ControlLightLight };
+
+		/// <summary>
+		/// A system colour by its Windows index, red in the low byte.
+		/// </summary>
+		public static uint SystemColor( int index )
+		{
+			return (uint)ColorTranslator.ToWin32( index >= 0 && index < systemColors.Length ? systemColors[index] : SystemColors.Window );
+		}
+	}
+
+	/// <summary>
+	/// A window of a registered class: its messages go to the class's procedure, then to the
+	/// default handling; a paint runs the procedure's WM_PAINT over the paint's Graphics.
+	/// </summary>
+	internal class ChildWindow : Control
+	{
+		internal readonly WindowProcedure Procedure;
+		internal readonly int[] ScrollPositions = new int[2];
+		internal Rectangle Caret;
+		internal bool CaretShown;
+		internal Graphics PaintGraphics;
+
+		internal ChildWindow( WindowProcedure procedure )
+		{
+			Procedure = procedure;
+			SetStyle( ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.Opaque | ControlStyles.Selectable, true );
+		}
+
+		protected override bool IsInputKey( Keys keyData ) { return true; }
+		protected override bool IsInputChar( char charCode ) { return true; }
+
+		protected override void WndProc( ref Message m )
+		{
+			if ( m.Msg != 0xF && m.Msg != 0x14 && m.Msg != 1 && IsHandleCreated )
+				Procedure( m.HWnd.ToInt32(), (uint)m.Msg, (uint)m.WParam.ToInt64(), (int)m.LParam.ToInt64() );
+			base.WndProc( ref m );
+		}
+
+		protected override void OnPaint( PaintEventArgs e )
+		{
+			PaintGraphics = e.Graphics;
+			try { Procedure( Handle.ToInt32(), 0xF, 0, 0 ); }
+			finally { PaintGraphics = null; }
+			if ( CaretShown && !Caret.Size.IsEmpty )
+				using ( Brush brush = new SolidBrush( Color.FromArgb( 150, Color.Gray ) ) )
+					e.Graphics.FillRectangle( brush, Caret );
+		}
+	}
+}
