@@ -110,7 +110,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int SendMessageNative(WindowHandle* p0, uint p1, uint p2, int p3);
+    public static unsafe int SendMessageNative(WindowHandle* p0, uint p1, uint p2, int p3) => NativeStandIn.User.Send((int)p0, p1, p2, p3);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]

@@ -110,8 +110,9 @@ namespace NativeStandIn
 		public static int WindowDc( int window )
 		{
 			ChildWindow child = User.Find( window );
-			if ( child == null ) return 0;
-			return Add( new DeviceContext { Graphics = child.CreateGraphics(), OwnsGraphics = true, Window = window, Font = StockObject( 16 ) } );
+			if ( window != 0 && child == null ) return 0;
+			// Window 0 is the screen: a context for fonts and metrics, with nothing to draw on.
+			return Add( new DeviceContext { Graphics = child == null ? null : child.CreateGraphics(), OwnsGraphics = child != null, Window = window, Font = StockObject( 16 ) } );
 		}
 
 		/// <summary>
