@@ -1,5 +1,5 @@
 // Stand-in for the Windows kernel calls the module makes: low zeroed memory, critical sections,
-// sleep and tick count. Not the Windows code; written from the module's callers.
+// sleep and a character search. Not the Windows code; written from the module's callers.
 using System;
 using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
@@ -51,6 +51,5 @@ namespace NativeStandIn
 			}
 		}
 
-		public static uint TickCount() { return (uint)Environment.TickCount; }
 	}
 }

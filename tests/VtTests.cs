@@ -33,7 +33,7 @@ public class VtTests : IDisposable
 	[Fact]
 	public void OutputWithEscapesShowsInTextAndCells()
 	{
-		vt.Write( "\x1b[1;31mred\x1b[0m plain\r\n\x1b[44;4mblue" );
+		vt.Write( "\u001b[1;31mred\u001b[0m plain\r\n\u001b[44;4mblue" );
 		Application.DoEvents();
 		Assert.Equal( "red plain", Lines( vt )[0].TrimEnd() );
 		Assert.Equal( "blue", Lines( vt )[1].TrimEnd() );
@@ -58,7 +58,7 @@ public class VtTests : IDisposable
 		Send( vt, 0x100, (uint)Keys.A, 0 );
 		Send( vt, 0x102, 'a', 0 );
 		Assert.Equal( new[] { Keys.Up, Keys.Up, Keys.F1, Keys.A }, keys.ToArray() );
-		Assert.Equal( new[] { "\x1b[A", "\x1bOA", "a" }, sent );
+		Assert.Equal( new[] { "\u001b[A", "\u001bOA", "a" }, sent );
 
 		vt.LocalEcho = true;
 		Send( vt, 0x102, 'z', 0 );
@@ -70,7 +70,7 @@ public class VtTests : IDisposable
 	{
 		int changed = 0;
 		vt.AutoWrapChanged += ( s, e ) => changed++;
-		vt.Write( "\x1b[?7l" );
+		vt.Write( "\u001b[?7l" );
 		Assert.False( vt.AutoWrap );
 		Assert.Equal( 1, changed );
 		vt.AutoWrap = true;
