@@ -400,28 +400,25 @@ internal partial class Module
 
     public static unsafe void ProcessText(TerminalState* state, byte* data, uint length)
     {
-        EnterCriticalSectionNative((_RTL_CRITICAL_SECTION*)(((byte*)state) + 4));
-        try
-        {
-            for (uint i = 0; i < length; i++)
-            {
-                ProcessUnit(state, data[i]);
-            }
-        }
-        finally
-        {
-            LeaveCriticalSectionNative((_RTL_CRITICAL_SECTION*)(((byte*)state) + 4));
-        }
+        ProcessUnits(state, data, null, length);
     }
 
     public static unsafe void ProcessText(TerminalState* state, ushort* data, uint length)
+    {
+        ProcessUnits(state, null, data, length);
+    }
+
+    /// <summary>
+    /// One parser for bytes and for UTF-16 units: whichever pointer is given is read.
+    /// </summary>
+    static unsafe void ProcessUnits(TerminalState* state, byte* bytes, ushort* units, uint length)
     {
         EnterCriticalSectionNative((_RTL_CRITICAL_SECTION*)(((byte*)state) + 4));
         try
         {
             for (uint i = 0; i < length; i++)
             {
-                ProcessUnit(state, data[i]);
+                ProcessUnit(state, bytes != null ? bytes[i] : units[i]);
             }
         }
         finally

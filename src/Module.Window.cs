@@ -74,9 +74,9 @@ internal partial class Module
                 uint key = wParam;
                 uint modifiers = (GetKeyStateNative(16) < 0 ? 1u : 0u) | (GetKeyStateNative(17) < 0 ? 2u : 0u) | (GetKeyStateNative(18) < 0 ? 4u : 0u);
                 DispatchKeyDown(Owner(state), &key, &modifiers, (lParam >> 30) & 1);
-                if (key == 0)
+                if (key == 0 || (*Field(state, AutoRepeatField) == 0 && ((lParam >> 30) & 1) != 0))
                 {
-                    // A handled key sends nothing, its character included.
+                    // A handled key, or a repeat while auto repeat is off, sends nothing, its character included.
                     *Field(state, SuppressCharField) = 1;
                 }
                 else if ((modifiers & 1) != 0)
