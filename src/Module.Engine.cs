@@ -273,8 +273,10 @@ internal partial class Module
         {
             return;
         }
-        int row = *Field(state, 7132) + *Field(state, HistoryCountField) - *Field(state, 7172);
-        SetCaretPosNative(window, *Field(state, 7128) * CellWidth(state), row * *Field(state, CellHeightField));
+        int column, row;
+        GetCursorCoordinates(state, &column, &row);
+        row += *Field(state, HistoryCountField) - *Field(state, 7172);
+        SetCaretPosNative(window, column * CellWidth(state), row * *Field(state, CellHeightField));
     }
 
     /// <summary>
@@ -565,7 +567,8 @@ internal partial class Module
                 {
                     column++;
                 }
-                SetCursorCoordinates(state, *Field(state, 7132), column);
+                column = System.Math.Min(column, *Field(state, 7116));
+                AddScrollOffset(state, (uint)(column - *Field(state, 7128)), 0);
                 break;
             case 10:
             case 11:

@@ -111,5 +111,7 @@ public class VtTests : IDisposable
 		Assert.Equal( 6, vt.TopLine );
 		Send( vt, 0x115, 6, 0 );
 		Assert.Equal( 0, vt.TopLine );
+		vt.TopLine = 99;
+		Assert.Equal( 7, vt.TopLine );
 	}
 }

@@ -300,8 +300,7 @@ namespace Dart.PowerTCP.Emulation
 			set
 			{
 				Module.SetHandleValue( this.control, value );
-				Module.RefreshCaretVisibility( this.state );
-				Module.UpdateCaret( this.state );
+				Module.SetScrollStyle( this.state, value );
 			}
 		}
 		#endregion
