@@ -14,7 +14,7 @@ namespace NativeStandIn
 		internal class DeviceContext
 		{
 			internal Graphics Graphics;
-			internal int Window, Font, Brush;
+			internal int Font, Brush;
 			internal Color Text = Color.Black, Back = Color.White;
 			internal bool OwnsGraphics;
 			internal Printer.Document Document;
@@ -104,7 +104,7 @@ namespace NativeStandIn
 		{
 			ChildWindow child = User.Find( window );
 			if ( child == null || child.PaintGraphics == null ) return 0;
-			return Add( new DeviceContext { Graphics = child.PaintGraphics, Window = window, Font = StockObject( 16 ) } );
+			return Add( new DeviceContext { Graphics = child.PaintGraphics, Font = StockObject( 16 ) } );
 		}
 
 		public static int WindowDc( int window )
@@ -112,7 +112,7 @@ namespace NativeStandIn
 			ChildWindow child = User.Find( window );
 			if ( window != 0 && child == null ) return 0;
 			// Window 0 is the screen: a context for fonts and metrics, with nothing to draw on.
-			return Add( new DeviceContext { Graphics = child == null ? null : child.CreateGraphics(), OwnsGraphics = child != null, Window = window, Font = StockObject( 16 ) } );
+			return Add( new DeviceContext { Graphics = child == null ? null : child.CreateGraphics(), OwnsGraphics = child != null, Font = StockObject( 16 ) } );
 		}
 
 		/// <summary>
@@ -165,7 +165,7 @@ namespace NativeStandIn
 		{
 			DeviceContext context = Get<DeviceContext>( dc );
 			if ( context == null ) return 0;
-			if ( context.Document != null ) return context.Document.Write( y, text );
+			if ( context.Document != null ) return context.Document.Write( text );
 			FontObject font = Get<FontObject>( context.Font ) ?? Get<FontObject>( StockObject( 16 ) );
 			using ( SolidBrush back = new SolidBrush( context.Back ) )
 			using ( SolidBrush fore = new SolidBrush( context.Text ) )

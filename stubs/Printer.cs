@@ -23,7 +23,7 @@ namespace NativeStandIn
 			internal string Path;
 			internal StreamWriter Writer;
 
-			internal int Write( int y, string text )
+			internal int Write( string text )
 			{
 				if ( Writer == null ) return 0;
 				Writer.WriteLine( text );
