@@ -418,6 +418,9 @@ internal partial class Module
         EnterCriticalSectionNative((_RTL_CRITICAL_SECTION*)(((byte*)state) + 4));
         try
         {
+            // Snap the view back to the live screen on output.
+            *Field(state, 7172) = *Field(state, HistoryCountField);
+            *Field(state, 7084) = *Field(state, HistoryCountField);
             for (uint i = 0; i < length; i++)
             {
                 ProcessUnit(state, bytes != null ? bytes[i] : units[i]);
@@ -436,9 +439,6 @@ internal partial class Module
     {
         int* parser = Field(state, ParserField);
         bool vt52 = *Field(state, 7148) == 1;
-        // Snap the view back to the live screen on output.
-        *Field(state, 7172) = *Field(state, HistoryCountField);
-        *Field(state, 7084) = *Field(state, HistoryCountField);
         if (c == 27)
         {
             *parser = Escape;
