@@ -560,7 +560,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int SetScrollInfoNative(WindowHandle* p0, int p1, tagSCROLLINFO* p2);
+    public static unsafe int SetScrollInfoNative(WindowHandle* p0, int p1, tagSCROLLINFO* p2) => NativeStandIn.User.SetScrollInfo((int)p0, p1, p2->nMin, p2->nMax, (int)p2->nPage);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -637,7 +637,7 @@ internal partial class Module
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     public static unsafe WindowHandle* CreateWindowExNative(uint p0, ushort* p1, ushort* p2, uint p3, int p4, int p5, int p6, 
-        int p7, WindowHandle* p8, HMENU__* p9, HINSTANCE__* p10, void* p11) => (WindowHandle*)NativeStandIn.User.CreateWindow(new string((char*)p1), p6, p7, (int)p8, p11);
+        int p7, WindowHandle* p8, HMENU__* p9, HINSTANCE__* p10, void* p11) => (WindowHandle*)NativeStandIn.User.CreateWindow(new string((char*)p1), p3, p6, p7, (int)p8, p11);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]

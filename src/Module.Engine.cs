@@ -261,6 +261,23 @@ internal partial class Module
         *Field(state, 7128) = System.Math.Min(*Field(state, 7128), lastColumn);
         RefreshCaretVisibility(state);
         UpdateCaret(state);
+        SetScrollRange(state);
+    }
+
+    /// <summary>
+    /// Gives the vertical bar its range, the history and the screen rows, and its page, the rows
+    /// shown, so the thumb at the bottom is the live screen; then places the thumb on the first
+    /// shown line.
+    /// </summary>
+    static unsafe void SetScrollRange(TerminalState* state)
+    {
+        tagSCROLLINFO info = default(tagSCROLLINFO);
+        info.cbSize = (uint)sizeof(tagSCROLLINFO);
+        info.fMask = 3; // SIF_RANGE | SIF_PAGE
+        info.nMax = *Field(state, HistoryCountField) + *Field(state, 7112);
+        info.nPage = (uint)(*Field(state, 7112) + 1);
+        SetScrollInfoNative((WindowHandle*)(*Field(state, 7204)), 1, &info);
+        InvalidateRows(state, 0);
     }
 
     /// <summary>
@@ -425,6 +442,7 @@ internal partial class Module
             {
                 ProcessUnit(state, bytes != null ? bytes[i] : units[i]);
             }
+            SetScrollRange(state);
         }
         finally
         {

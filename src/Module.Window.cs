@@ -49,6 +49,7 @@ internal partial class Module
             *Field(created, 7204) = window;
             windowStates[window] = (int)created;
             SetTimerNative((WindowHandle*)window, 500);
+            SetScrollRange(created);
             return 0;
         }
         if (!windowStates.TryGetValue(window, out found))

@@ -22,7 +22,7 @@ internal struct ResourceInfo { }
 internal struct tagRECT { public int left, top, right, bottom; }
 internal struct tagPOINT { }
 internal struct tagMSG { }
-internal struct tagSCROLLINFO { }
+internal struct tagSCROLLINFO { public uint cbSize, fMask; public int nMin, nMax; public uint nPage; }
 internal struct tagLOGBRUSH { }
 internal struct tagPDA { }
 internal struct _OVERLAPPED { }

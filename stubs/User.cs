@@ -1,5 +1,5 @@
 // Stand-in for the Windows user calls the module makes: window classes, child windows whose
-// messages reach the class's window procedure, posting, invalidation, scroll positions, caret,
+// messages reach the class's window procedure, posting, invalidation, a vertical scroll bar, caret,
 // timers, key state and system colours, over Mono's Windows Forms. Not the Windows code.
 using System;
 using System.Collections.Generic;
@@ -23,15 +23,16 @@ namespace NativeStandIn
 		}
 
 		/// <summary>
-		/// Makes a child control of the class inside the parent's control; WM_CREATE reaches the
-		/// procedure before this returns, its lParam pointing at a block whose first field is param.
+		/// Makes a child control of the class inside the parent's control, with a vertical bar when
+		/// the style holds WS_VSCROLL; WM_CREATE reaches the procedure before this returns, its
+		/// lParam pointing at a block whose first field is param.
 		/// </summary>
-		public static int CreateWindow( string className, int width, int height, int parent, void* param )
+		public static int CreateWindow( string className, uint style, int width, int height, int parent, void* param )
 		{
 			WindowProcedure procedure;
 			if ( !classes.TryGetValue( className, out procedure ) ) return 0;
 			Control owner = Control.FromHandle( new IntPtr( parent ) );
-			ChildWindow child = new ChildWindow( procedure );
+			ChildWindow child = new ChildWindow( procedure, ( style & 0x200000 ) != 0 );
 			if ( width > 0 && height > 0 ) child.Size = new Size( width, height );
 			else if ( owner != null ) child.Size = owner.ClientSize;
 			int handle = child.Handle.ToInt32();
@@ -98,7 +99,22 @@ namespace NativeStandIn
 			if ( child == null ) return 0;
 			int old = child.ScrollPositions[bar & 1];
 			child.ScrollPositions[bar & 1] = position;
+			child.ShowScrollPosition();
 			return old;
+		}
+
+		/// <summary>
+		/// Sets the vertical bar's range and page (the rows a thumb spans); returns its position.
+		/// </summary>
+		public static int SetScrollInfo( int window, int bar, int minimum, int maximum, int page )
+		{
+			ChildWindow child = Find( window );
+			if ( child == null || child.Bar == null || bar != 1 ) return 0;
+			child.Bar.Minimum = minimum;
+			child.Bar.Maximum = maximum;
+			child.Bar.LargeChange = Math.Max( 1, page );
+			child.ShowScrollPosition();
+			return child.Bar.Value;
 		}
 
 		public static int CreateCaret( int window, int width, int height )
@@ -188,11 +204,36 @@ namespace NativeStandIn
 		internal Rectangle Caret;
 		internal bool CaretShown;
 		internal Graphics PaintGraphics;
+		internal readonly VScrollBar Bar;
 
-		internal ChildWindow( WindowProcedure procedure )
+		internal ChildWindow( WindowProcedure procedure, bool verticalBar )
 		{
 			Procedure = procedure;
 			SetStyle( ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.Opaque | ControlStyles.Selectable, true );
+			if ( verticalBar )
+			{
+				Bar = new VScrollBar { Dock = DockStyle.Right, Maximum = 0, LargeChange = 1 };
+				Bar.Scroll += OnBarScroll;
+				// Like Windows' own bar, it never keeps the keyboard.
+				Bar.GotFocus += delegate { Focus(); };
+				Controls.Add( Bar );
+			}
+		}
+
+		internal void ShowScrollPosition()
+		{
+			if ( Bar != null ) Bar.Value = Math.Max( Bar.Minimum, Math.Min( ScrollPositions[1], Bar.Maximum - Bar.LargeChange + 1 ) );
+		}
+
+		/// <summary>
+		/// A click or drag on the bar reaches the procedure as Windows sends it: WM_VSCROLL with the
+		/// code in the low word and the thumb position in the high word. The bar then shows the
+		/// position the procedure set.
+		/// </summary>
+		void OnBarScroll( object sender, ScrollEventArgs e )
+		{
+			Procedure( Handle.ToInt32(), 0x115, (uint)e.Type | (uint)e.NewValue << 16, 0 );
+			e.NewValue = Bar.Value;
 		}
 
 		protected override bool IsInputKey( Keys keyData ) { return true; }
@@ -200,7 +241,8 @@ namespace NativeStandIn
 
 		protected override void WndProc( ref Message m )
 		{
-			if ( m.Msg != 0xF && m.Msg != 0x14 && m.Msg != 1 && IsHandleCreated )
+			// The bar's own WM_VSCROLL (lParam its handle) carries no position: OnBarScroll sends it.
+			if ( m.Msg != 0xF && m.Msg != 0x14 && m.Msg != 1 && IsHandleCreated && !( m.Msg == 0x115 && m.LParam != IntPtr.Zero ) )
 				Procedure( m.HWnd.ToInt32(), (uint)m.Msg, (uint)m.WParam.ToInt64(), (int)m.LParam.ToInt64() );
 			base.WndProc( ref m );
 		}

@@ -114,4 +114,22 @@ public class VtTests : IDisposable
 		vt.TopLine = 99;
 		Assert.Equal( 7, vt.TopLine );
 	}
+
+	[Fact]
+	public unsafe void ScrollBarSpansTheHistoryAndItsThumbScrollsBack()
+	{
+		for ( int i = 0; i < 30; i++ ) vt.Write( "line " + i + "\r\n" );
+		Application.DoEvents();
+		VScrollBar bar = (VScrollBar)Control.FromHandle( new IntPtr( *(int*)( (byte*)vt.State + 7204 ) ) ).Controls[0];
+		Assert.Equal( new[] { 7 + 23, 24, 7 }, new[] { bar.Maximum, bar.LargeChange, bar.Value } );
+		// Drag the thumb, at the bottom of the track, to the top.
+		Action<string, int> mouse = ( name, y ) => typeof( Control ).GetMethod( name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic )
+			.Invoke( bar, new object[] { new MouseEventArgs( MouseButtons.Left, 1, bar.Width / 2, y, 0 ) } );
+		mouse( "OnMouseDown", bar.Height - bar.Width - 2 );
+		mouse( "OnMouseMove", 0 );
+		Assert.Equal( new[] { 0, 0 }, new[] { vt.TopLine, bar.Value } );
+		mouse( "OnMouseMove", bar.Height );
+		mouse( "OnMouseUp", bar.Height );
+		Assert.Equal( new[] { 7, 7 }, new[] { vt.TopLine, bar.Value } );
+	}
 }
