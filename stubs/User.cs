@@ -205,6 +205,8 @@ namespace NativeStandIn
 		internal bool CaretShown;
 		internal Graphics PaintGraphics;
 		internal readonly VScrollBar Bar;
+		readonly HashSet<int> keysDown = new HashSet<int>();
+		bool charSeen;
 
 		internal ChildWindow( WindowProcedure procedure, bool verticalBar )
 		{
@@ -239,11 +241,29 @@ namespace NativeStandIn
 		protected override bool IsInputKey( Keys keyData ) { return true; }
 		protected override bool IsInputChar( char charCode ) { return true; }
 
+		/// <summary>
+		/// Hands Mono's messages to the procedure as Windows delivers them: a key down has bit 30
+		/// set only while its key up is not seen yet, and one WM_CHAR follows a key down.
+		/// </summary>
 		protected override void WndProc( ref Message m )
 		{
+			int key = (int)m.WParam.ToInt64(), lParam = (int)m.LParam.ToInt64();
 			// The bar's own WM_VSCROLL (lParam its handle) carries no position: OnBarScroll sends it.
-			if ( m.Msg != 0xF && m.Msg != 0x14 && m.Msg != 1 && IsHandleCreated && !( m.Msg == 0x115 && m.LParam != IntPtr.Zero ) )
-				Procedure( m.HWnd.ToInt32(), (uint)m.Msg, (uint)m.WParam.ToInt64(), (int)m.LParam.ToInt64() );
+			bool pass = m.Msg != 0xF && m.Msg != 0x14 && m.Msg != 1 && IsHandleCreated && !( m.Msg == 0x115 && lParam != 0 );
+			switch ( m.Msg )
+			{
+				case 0x100: case 0x104:
+					lParam = keysDown.Add( key ) ? lParam & ~0x40000000 : lParam | 0x40000000;
+					charSeen = false;
+					break;
+				case 0x101: case 0x105: keysDown.Remove( key ); break;
+				case 8: keysDown.Clear(); break; // a key let go in another window is up
+				case 0x102:
+					pass &= !charSeen;
+					charSeen = true;
+					break;
+			}
+			if ( pass ) Procedure( m.HWnd.ToInt32(), (uint)m.Msg, (uint)key, lParam );
 			base.WndProc( ref m );
 		}
 
