@@ -1249,7 +1249,6 @@ internal partial class Module
             case 7: first = *Field(state, HistoryCountField); break;
         }
         ApplyScrollInfo(state, (uint)System.Math.Max(0, first));
-        InvalidateRows(state, 0);
     }
 
     /// <summary>
