@@ -115,7 +115,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe uint RegisterClipboardFormatA(sbyte* p0);
+    public static unsafe uint RegisterClipboardFormatA(sbyte* p0) => (uint)(NativeStandIn.Kernel.FindChar(p0, 0) - p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -759,7 +759,7 @@ internal partial class Module
 
     /// <summary>
     /// Converts a zero-terminated hexadecimal string to an int. Digit weights are powers of 16
-    /// counted down from the value returned by the first call, minus 1. For example, with a length
+    /// counted down from the string's length, minus 1. For example, with a length
     /// of 2, "1F" gives 16*1 + 1*15 = 31.
     /// </summary>
     public static unsafe int ParseHexString(TerminalState* state, sbyte* text)
@@ -1745,7 +1745,9 @@ internal partial class Module
         {
             // This runs before the fonts are freed, so that none of them is still selected into
             // the window's device context while it is released.
-            SelectGdiObject(GetWindowDeviceContext(window), GetSysIconNative(11));
+            DeviceContext* dc = GetWindowDeviceContext(window);
+            SelectGdiObject(dc, GetSysIconNative(11));
+            ReleaseDcNative(window, dc);
         }
         // The ten font slots from offset 1576 to 1612 are freed one at a time. A zero slot is
         // skipped, and the slots are not reset to zero afterwards.

@@ -143,4 +143,10 @@ public unsafe class EngineTests : IDisposable
 		Module.HandleKey( vt.State, 8, 0x10000 );
 		Assert.Equal( new[] { "\u001b[D", "1", "\u001bOD", "\u001bOq", "\r\n", "\u001bD", "\u001b?q", "\x7f" }, sent );
 	}
+
+	[Fact]
+	public void HexStringDigitsAreWeighedByTheStringsLength()
+	{
+		fixed ( byte* text = Encoding.ASCII.GetBytes( "1F0\0" ) ) Assert.Equal( 0x1F0, Module.ParseHexString( vt.State, (sbyte*)text ) );
+	}
 }
