@@ -146,7 +146,7 @@ internal partial class Module
         SelectGdiObject(dc, CreateFontIndirectNative(&logFont));
         tagTEXTMETRICA metrics;
         GetTextMetricsNative(dc, &metrics);
-        FreeMemory(SelectGdiObject(dc, GetSysIconNative(16)));
+        DeleteObjectNative(SelectGdiObject(dc, (void*)GetStockObjectNative(16)));
         int width = metrics.tmAveCharWidth;
         int narrow = System.Math.Max(1, width * 80 / 132);
         // Slot offsets from 1576, with the width, height factor and underline of each.
@@ -165,7 +165,7 @@ internal partial class Module
             *Field(state, FontMetricsField + slot * 8) = metrics.tmAveCharWidth;
             *Field(state, FontMetricsField + slot * 8 + 4) = metrics.tmHeight / tall[slot];
         }
-        SelectGdiObject(dc, GetSysIconNative(16));
+        SelectGdiObject(dc, (void*)GetStockObjectNative(16));
         ReleaseDcNative(null, dc);
         *Field(state, CellWidthField) = *Field(state, FontMetricsField);
         *Field(state, CellHeightField) = *Field(state, FontMetricsField + 4);
@@ -213,8 +213,8 @@ internal partial class Module
         }
         ReleaseResources(state);
         DisposeBrushes(state);
-        FreeMemory((void*)(*Field(state, 1300)));
-        FreeMemory((void*)(*Field(state, 1304)));
+        DeleteObjectNative((void*)(*Field(state, 1300)));
+        DeleteObjectNative((void*)(*Field(state, 1304)));
         uint** rows = (uint**)(*Field(state, 7108));
         for (int row = 0; row < MaximumRows; row++)
         {
@@ -312,7 +312,7 @@ internal partial class Module
         DestroyCaretNative(window);
         if (setting != 2)
         {
-            DrawBitmapNative(window, null, width, setting == 1 ? System.Math.Max(2, height / 8) : height);
+            CreateCaretNative(window, null, width, setting == 1 ? System.Math.Max(2, height / 8) : height);
             UpdateCaret(state);
             SetCaretVisibleNative(window, 1);
         }

@@ -5,7 +5,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe int FreeMemory(void* p0) => NativeStandIn.Gdi.Delete((int)p0);
+    public static unsafe int DeleteObjectNative(void* p0) => NativeStandIn.Gdi.Delete((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -115,7 +115,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe uint RegisterClipboardFormatA(sbyte* p0) => (uint)(NativeStandIn.Kernel.FindChar(p0, 0) - p0);
+    public static unsafe uint StrLenNative(sbyte* p0) => (uint)(NativeStandIn.Kernel.FindChar(p0, 0) - p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -140,7 +140,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe int SetWindowLongNative(WindowHandle* p0, int p1, int p2, int p3) => NativeStandIn.User.SetScrollPosition((int)p0, p1, p2);
+    public static unsafe int SetScrollPosNative(WindowHandle* p0, int p1, int p2, int p3) => NativeStandIn.User.SetScrollPosition((int)p0, p1, p2);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -160,7 +160,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe int UpdateWindowNative(WindowHandle* p0) => NativeStandIn.User.Exists((int)p0);
+    public static extern unsafe int UpdateWindowNative(WindowHandle* p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -250,7 +250,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe uint SetTextAlignNative(DeviceContext* p0, uint p1) => NativeStandIn.Gdi.SetBackColor((int)p0, p1);
+    public static unsafe uint SetTextBackColorNative(DeviceContext* p0, uint p1) => NativeStandIn.Gdi.SetBackColor((int)p0, p1);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -296,7 +296,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern int GetStockObjectNative(int p0);
+    public static int GetStockObjectNative(int p0) => NativeStandIn.Gdi.StockObject(p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -423,12 +423,12 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static extern unsafe int DeleteDcNative(DeviceContext* p0);
+    public static unsafe int DeleteDcNative(DeviceContext* p0) => NativeStandIn.Gdi.Delete((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe int SaveDcNative(DeviceContext* p0) => NativeStandIn.Printer.EndPage((int)p0);
+    public static extern unsafe int SaveDcNative(DeviceContext* p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -449,7 +449,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe int EndPageNative(DeviceContext* p0) => NativeStandIn.Gdi.Delete((int)p0);
+    public static unsafe int EndPageNative(DeviceContext* p0) => NativeStandIn.Printer.EndPage((int)p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -535,7 +535,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe uint GetPixelNative(DeviceContext* p0, uint p1) => NativeStandIn.Gdi.SetTextColor((int)p0, p1);
+    public static unsafe uint SetTextColorNative(DeviceContext* p0, uint p1) => NativeStandIn.Gdi.SetTextColor((int)p0, p1);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -550,7 +550,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe void* GetSysIconNative(int p0) => (void*)NativeStandIn.Gdi.StockObject(p0);
+    public static extern unsafe void* GetSysIconNative(int p0);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -576,7 +576,7 @@ internal partial class Module
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-    public static unsafe int DrawBitmapNative(WindowHandle* p0, HBITMAP__* p1, int p2, int p3) => NativeStandIn.User.CreateCaret((int)p0, p2, p3);
+    public static unsafe int CreateCaretNative(WindowHandle* p0, HBITMAP__* p1, int p2, int p3) => NativeStandIn.User.CreateCaret((int)p0, p2, p3);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | 
         System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -765,7 +765,7 @@ internal partial class Module
     public static unsafe int ParseHexString(TerminalState* state, sbyte* text)
     {
         int result = 0;
-        int position = (int)RegisterClipboardFormatA(text) - 1;
+        int position = (int)StrLenNative(text) - 1;
         sbyte* current = text;
         sbyte digit = *text;
         // An empty string returns 0 without entering the loop.
@@ -865,7 +865,7 @@ internal partial class Module
     public static unsafe void InvalidateRows(TerminalState* state, int row)
     {
         // The row is made absolute by adding the top-line value at offset 7084.
-        SetWindowLongNative((WindowHandle*)(*((int*)(((byte*)state) + 7204))), 1, (*((int*)(((byte*)state) + 7084))) + row, 1);
+        SetScrollPosNative((WindowHandle*)(*((int*)(((byte*)state) + 7204))), 1, (*((int*)(((byte*)state) + 7084))) + row, 1);
     }
 
     /// <summary>
@@ -1136,7 +1136,7 @@ internal partial class Module
     {
         if ((*((int*)(((byte*)state) + 7020))) == 0 && (*((int*)(((byte*)state) + 6280))) != 0)
         {
-            SaveDcNative((DeviceContext*)(*((int*)(((byte*)state) + 1268))));
+            EndPageNative((DeviceContext*)(*((int*)(((byte*)state) + 1268))));
             EndDocNative((DeviceContext*)(*((int*)(((byte*)state) + 1268))));
         }
         uint font;
@@ -1144,12 +1144,12 @@ internal partial class Module
         if (printerDc != 0)
         {
             // Any printer device context is ended here before the slot is zeroed.
-            EndPageNative((DeviceContext*)printerDc);
+            DeleteDcNative((DeviceContext*)printerDc);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1272))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         *((int*)(((byte*)state) + 1272)) = 0;
         *((int*)(((byte*)state) + 1268)) = 0;
@@ -1177,7 +1177,7 @@ internal partial class Module
     public static unsafe void RefreshCaretVisibility(TerminalState* state)
     {
         WindowHandle* window = (WindowHandle*)(*((int*)(((byte*)state) + 7204)));
-        if (UpdateWindowNative(window) != 0)
+        if (IsWindowNative(window) != 0)
         {
             InvalidateRectNative(window, null, 0);
         }
@@ -1223,7 +1223,7 @@ internal partial class Module
     {
         *((int*)(((byte*)state) + 1208)) = ((int)(color));
         WindowHandle* window = (WindowHandle*)(*((int*)(((byte*)state) + 7204)));
-        if (UpdateWindowNative(window) != 0)
+        if (IsWindowNative(window) != 0)
         {
             InvalidateRectNative(window, null, 0);
         }
@@ -1237,8 +1237,8 @@ internal partial class Module
     {
         if ((*((int*)(((byte*)state) + 1300))) != 0)
         {
-            SelectGdiObject(dc, GetSysIconNative(5));
-            FreeMemory((void*)(*((int*)(((byte*)state) + 1300))));
+            SelectGdiObject(dc, (void*)GetStockObjectNative(5));
+            DeleteObjectNative((void*)(*((int*)(((byte*)state) + 1300))));
         }
         // A system color flag is resolved here before the brush is created, so the brush always
         // holds a concrete color.
@@ -1248,14 +1248,14 @@ internal partial class Module
         }
         *((int*)(((byte*)state) + 1300)) = (int)CreateSolidBrushNative(color);
         // The return value of this call is not used.
-        GetPixelNative(dc, color);
+        SetTextColorNative(dc, color);
     }
 
     public static unsafe void SetBackgroundColor(TerminalState* state, uint color)
     {
         *((int*)(((byte*)state) + 1212)) = ((int)(color));
         WindowHandle* window = (WindowHandle*)(*((int*)(((byte*)state) + 7204)));
-        if (UpdateWindowNative(window) != 0)
+        if (IsWindowNative(window) != 0)
         {
             InvalidateRectNative(window, null, 0);
         }
@@ -1265,22 +1265,22 @@ internal partial class Module
     {
         if ((*((int*)(((byte*)state) + 1304))) != 0)
         {
-            SelectGdiObject(dc, GetSysIconNative(5));
-            FreeMemory((void*)(*((int*)(((byte*)state) + 1304))));
+            SelectGdiObject(dc, (void*)GetStockObjectNative(5));
+            DeleteObjectNative((void*)(*((int*)(((byte*)state) + 1304))));
         }
         if ((color & 2147483648u) != 0)
         {
             color = GetSysColorNative(((int)(((ushort)(color)))));
         }
         *((int*)(((byte*)state) + 1304)) = (int)CreateSolidBrushNative(SetBkColorNative(dc, color));
-        SetTextAlignNative(dc, color);
+        SetTextBackColorNative(dc, color);
     }
 
     public static unsafe void SetHighlightColor(TerminalState* state, uint color)
     {
         *((int*)(((byte*)state) + 1216)) = ((int)(color));
         WindowHandle* window = (WindowHandle*)(*((int*)(((byte*)state) + 7204)));
-        if (UpdateWindowNative(window) != 0)
+        if (IsWindowNative(window) != 0)
         {
             InvalidateRectNative(window, null, 0);
         }
@@ -1296,7 +1296,7 @@ internal partial class Module
         {
             *((int*)(((byte*)state) + 1260)) = reverse;
             WindowHandle* window = (WindowHandle*)(*((int*)(((byte*)state) + 7204)));
-            if (UpdateWindowNative(window) != 0)
+            if (IsWindowNative(window) != 0)
             {
                 InvalidateRectNative(window, null, 0);
             }
@@ -1420,11 +1420,11 @@ internal partial class Module
         WindowHandle* window = (WindowHandle*)(*((int*)(((byte*)state) + 7204)));
         if ((*((int*)(((byte*)state) + 7080))) == 0)
         {
-            SetWindowLongNative(window, 0, (*((int*)(((byte*)state) + 7068))), (*((int*)(((byte*)state) + 7072))));
+            SetScrollPosNative(window, 0, (*((int*)(((byte*)state) + 7068))), (*((int*)(((byte*)state) + 7072))));
         }
         else
         {
-            SetWindowLongNative(window, 0, (*((int*)(((byte*)state) + 7068))), 2);
+            SetScrollPosNative(window, 0, (*((int*)(((byte*)state) + 7068))), 2);
         }
     }
 
@@ -1741,12 +1741,12 @@ internal partial class Module
     public static unsafe void DisposeBrushes(TerminalState* state)
     {
         WindowHandle* window = (WindowHandle*)(*((int*)(((byte*)state) + 7204)));
-        if (UpdateWindowNative(window) != 0)
+        if (IsWindowNative(window) != 0)
         {
             // This runs before the fonts are freed, so that none of them is still selected into
             // the window's device context while it is released.
             DeviceContext* dc = GetWindowDeviceContext(window);
-            SelectGdiObject(dc, GetSysIconNative(11));
+            SelectGdiObject(dc, (void*)GetStockObjectNative(11));
             ReleaseDcNative(window, dc);
         }
         // The ten font slots from offset 1576 to 1612 are freed one at a time. A zero slot is
@@ -1754,52 +1754,52 @@ internal partial class Module
         uint font = ((uint)(*((int*)(((byte*)state) + 1576))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1584))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1592))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1580))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1588))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1596))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1600))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1604))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1612))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
         font = ((uint)(*((int*)(((byte*)state) + 1608))));
         if (font != 0)
         {
-            FreeMemory((void*)font);
+            DeleteObjectNative((void*)font);
         }
     }
 
