@@ -323,7 +323,7 @@ internal partial class Module
         switch (option)
         {
             case 1: case 2: case 3: case 4: case 5: case 45: case 46:
-                return GetCursorType(state) == option ? 1u : 0u;
+                return GetTerminalType(state) == option ? 1u : 0u;
             case 6: return (uint)*Field(state, AutoPrintField);
             case 29: return (uint)*Field(state, ControllerField);
             case 7: return (uint)*Field(state, AutoRepeatField);
@@ -586,7 +586,7 @@ internal partial class Module
                     column++;
                 }
                 column = System.Math.Min(column, *Field(state, 7116));
-                AddScrollOffset(state, (uint)(column - *Field(state, 7128)), 0);
+                MoveCursorColumn(state, (uint)(column - *Field(state, 7128)), 0);
                 break;
             case 10:
             case 11:
@@ -930,8 +930,8 @@ internal partial class Module
             case 'D': SetCursorCoordinates(state, row, System.Math.Max(0, column - first)); break;
             case 'E': SetCursorCoordinates(state, System.Math.Min(lastRow, row + first), 0); break;
             case 'F': SetCursorCoordinates(state, System.Math.Max(0, row - first), 0); break;
-            case 'G': SetCursorRowMinus(state, first); break;
-            case 'd': SetCursorColumnAdjusted(state, System.Math.Min(first, lastRow + 1)); break;
+            case 'G': SetCursorColumn(state, first); break;
+            case 'd': SetCursorRow(state, System.Math.Min(first, lastRow + 1)); break;
             case 'H':
             case 'f':
                 SetCursorCoordinates(state, System.Math.Min(first, lastRow + 1) - 1, Parameter(state, 1, 1) - 1);
@@ -1248,7 +1248,7 @@ internal partial class Module
             case 6: first = 0; break;
             case 7: first = *Field(state, HistoryCountField); break;
         }
-        ApplyScrollInfo(state, (uint)System.Math.Max(0, first));
+        SetFirstShownLine(state, (uint)System.Math.Max(0, first));
     }
 
     /// <summary>

@@ -174,7 +174,7 @@ internal partial class Module
                 {
                     uint cell = IsSelected(state, line, column) ? row[column] ^ 0x10000u : row[column];
                     int width, height;
-                    ResolveColorPair(state, alternate, cell, cell, &width, &height, dc);
+                    SelectCellFont(state, alternate, cell, cell, &width, &height, dc);
                     ApplyCellColors(state, cell, dc);
                     ushort character = TranslateKeyCode(state, cell);
                     int y = viewRow * cellHeight - ((cell & 0xC00000u) == 0x800000u ? cellHeight : 0);
@@ -219,7 +219,7 @@ internal partial class Module
                 }
             }
             *Field(state, 7020) = 0;
-            if (LoadFontResource(state, device, driver) != 0)
+            if (CreatePrinterDc(state, device, driver) != 0)
             {
                 _DOCINFOA document;
                 *Field(state, 6280) = StartDocNative((DeviceContext*)(*Field(state, 1268)), &document) != 0 ? 1 : 0;

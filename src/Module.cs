@@ -856,7 +856,7 @@ internal partial class Module
     /// The offset is added to the column at offset 7128 without any range check, and the caret is
     /// then moved to match.
     /// </summary>
-    public static unsafe void AddScrollOffset(TerminalState* state, uint offset, int unused)
+    public static unsafe void MoveCursorColumn(TerminalState* state, uint offset, int unused)
     {
         *((int*)(((byte*)state) + 7128)) = *((int*)(((byte*)state) + 7128)) + ((int)offset);
         UpdateCaret(state);
@@ -944,7 +944,7 @@ internal partial class Module
         WriteTextChars((TerminalState*)(*((int*)(((byte*)control) + 4))), data, length);
     }
 
-    public static unsafe uint GetNativeFlag(CPowerVt* control, int option)
+    public static unsafe uint GetOption(CPowerVt* control, int option)
     {
         return GetOption((TerminalState*)(*((int*)(((byte*)control) + 4))), option);
     }
@@ -954,9 +954,9 @@ internal partial class Module
         ReadText((TerminalState*)(*((int*)(((byte*)control) + 4))), ((void*)buffer), length);
     }
 
-    public static unsafe int CheckNativeState(CPowerVt* control)
+    public static unsafe int GetTerminalType(CPowerVt* control)
     {
-        return GetCursorType((TerminalState*)(*((int*)(((byte*)control) + 4))));
+        return GetTerminalType((TerminalState*)(*((int*)(((byte*)control) + 4))));
     }
 
     public static unsafe void QueryWideString(CPowerVt* control, ushort* buffer, uint* length)
@@ -964,7 +964,7 @@ internal partial class Module
         ReadWideText((TerminalState*)(*((int*)(((byte*)control) + 4))), buffer, length);
     }
 
-    public static unsafe int SetNativeValue(CPowerVt* control, int option, uint value)
+    public static unsafe int SetOption(CPowerVt* control, int option, uint value)
     {
         return SetOption((TerminalState*)(*((int*)(((byte*)control) + 4))), option, value);
     }
@@ -1004,7 +1004,7 @@ internal partial class Module
         return GetBufferPointer((TerminalState*)(*((int*)(((byte*)control) + 4))));
     }
 
-    public static unsafe ushort GetNativeShortValue(CPowerVt* control)
+    public static unsafe ushort GetSelectionArea(CPowerVt* control)
     {
         return GetSelectionArea((TerminalState*)(*((int*)(((byte*)control) + 4))));
     }
@@ -1019,17 +1019,17 @@ internal partial class Module
         ReadTextRange((TerminalState*)(*((int*)(((byte*)control) + 4))), buffer, start, end);
     }
 
-    public static unsafe void SetNativeFlag(CPowerVt* control, int value)
+    public static unsafe void SetLineCount(CPowerVt* control, int value)
     {
         SetLineCount((TerminalState*)(*((int*)(((byte*)control) + 4))), value);
     }
 
-    public static unsafe void SetHandleValue(CPowerVt* control, int value)
+    public static unsafe void SetTopLine(CPowerVt* control, int value)
     {
         SetTopLine((TerminalState*)(*((int*)(((byte*)control) + 4))), value);
     }
 
-    public static unsafe int GetNativeStatus(CPowerVt* control)
+    public static unsafe int GetTopLine(CPowerVt* control)
     {
         return GetTopLine((TerminalState*)(*((int*)(((byte*)control) + 4))));
     }
@@ -1092,7 +1092,7 @@ internal partial class Module
     /// Stores the created device context at offset 1268 whenever both names are present, even if
     /// creation fails and stores zero. The method returns 1 only for a nonzero context.
     /// </summary>
-    public static unsafe int LoadFontResource(TerminalState* state, sbyte* device, sbyte* driver)
+    public static unsafe int CreatePrinterDc(TerminalState* state, sbyte* device, sbyte* driver)
     {
         if (device != null && driver != null)
         {
@@ -1201,7 +1201,7 @@ internal partial class Module
     /// <summary>
     /// Takes a 1-based column and keeps the current row.
     /// </summary>
-    public static unsafe void SetCursorRowMinus(TerminalState* state, int column)
+    public static unsafe void SetCursorColumn(TerminalState* state, int column)
     {
         SetCursorCoordinates(state, (*((int*)(((byte*)state) + 7132))), column - 1);
     }
@@ -1209,12 +1209,12 @@ internal partial class Module
     /// <summary>
     /// Takes a 1-based row and keeps the current column.
     /// </summary>
-    public static unsafe void SetCursorColumnAdjusted(TerminalState* state, int row)
+    public static unsafe void SetCursorRow(TerminalState* state, int row)
     {
         SetCursorCoordinates(state, row - 1, (*((int*)(((byte*)state) + 7128))));
     }
 
-    public static unsafe void ApplyScrollInfo(TerminalState* state, uint value)
+    public static unsafe void SetFirstShownLine(TerminalState* state, uint value)
     {
         SetScreenGeometry(state, ((int)(value)), (*((int*)(((byte*)state) + 7112))), (*((int*)(((byte*)state) + 7116))));
     }
@@ -1428,7 +1428,7 @@ internal partial class Module
         }
     }
 
-    public static unsafe void ResolveColorPair(TerminalState* state, uint alternate, uint attributes, uint lineStyle, int* width, int* height, DeviceContext* dc)
+    public static unsafe void SelectCellFont(TerminalState* state, uint alternate, uint attributes, uint lineStyle, int* width, int* height, DeviceContext* dc)
     {
         void* font;
         // Bits 22 and 23 of the line style select the font size. When both are set, one font set
@@ -1869,7 +1869,7 @@ internal partial class Module
         }
     }
 
-    public static unsafe int GetCursorType(TerminalState* state)
+    public static unsafe int GetTerminalType(TerminalState* state)
     {
         // Only the single-bit values 1, 2, 4, 8, 16 and 32 at offset 7148 map to distinct types.
         // Every other value, including 0 and any combination of bits, yields 1.
@@ -1917,7 +1917,7 @@ internal partial class Module
         *((int*)(((byte*)state) + 7192)) = count;
     }
 
-    public static unsafe void SetScrollStyle(TerminalState* state, int position)
+    public static unsafe void ScrollToLine(TerminalState* state, int position)
     {
         // The position goes in the high word, with command value 4 in the low word, the same
         // layout as a scroll message's first parameter. Positions above 65535 lose their high
@@ -1940,9 +1940,9 @@ internal partial class Module
         *handled = 1;
         // The option is applied only when the value actually changes, except option 15, which is
         // always reapplied. Handled is set to 1 in every case.
-        if (GetNativeFlag(((CPowerVt*)control), option) != value || option == 15)
+        if (GetOption(((CPowerVt*)control), option) != value || option == 15)
         {
-            SetNativeValue(((CPowerVt*)control), option, value);
+            SetOption(((CPowerVt*)control), option, value);
             // Offset 8 of the control holds the GCHandle that links to the managed Vt object.
             TerminalHandle* terminal = (TerminalHandle*)(((byte*)control) + 8);
             // Cases are the option number minus 1. Only the options listed raise an event on the
@@ -2041,7 +2041,7 @@ internal partial class Module
     {
         // The typed data is echoed into the display only when option 27 is zero. The managed
         // key-press event is raised either way, after any echo.
-        if (GetNativeFlag(((CPowerVt*)control), 27) == 0)
+        if (GetOption(((CPowerVt*)control), 27) == 0)
         {
             WriteBytes(((CPowerVt*)control), data, length);
         }

@@ -121,7 +121,7 @@ namespace Dart.PowerTCP.Emulation
 		{
 			get
 			{
-				uint room = (uint)Module.GetNativeShortValue( this.control ) + 1;
+				uint room = (uint)Module.GetSelectionArea( this.control ) + 1;
 				while ( true )
 				{
 					char[] text = new char[room];
@@ -157,11 +157,11 @@ namespace Dart.PowerTCP.Emulation
 			Module.ApplyTerminalOption( (CUnmanagedPowerVt*)this.control, option, value, &handled );
 		}
 
-		private unsafe uint Option( int option ) { return Module.GetNativeFlag( this.control, option ); }
+		private unsafe uint Option( int option ) { return Module.GetOption( this.control, option ); }
 
 		public unsafe TerminalType TerminalType
 		{
-			get { return (TerminalType)Module.CheckNativeState( this.control ); }
+			get { return (TerminalType)Module.GetTerminalType( this.control ); }
 			set { this.Apply( (int)value, 1 ); }
 		}
 
@@ -288,7 +288,7 @@ namespace Dart.PowerTCP.Emulation
 		public unsafe int HistoryLines
 		{
 			get { return *(int*)( (byte*)this.state + 7192 ); }
-			set { Module.SetNativeFlag( this.control, value ); }
+			set { Module.SetLineCount( this.control, value ); }
 		}
 
 		/// <summary>
@@ -296,11 +296,11 @@ namespace Dart.PowerTCP.Emulation
 		/// </summary>
 		public unsafe int TopLine
 		{
-			get { return Module.GetNativeStatus( this.control ); }
+			get { return Module.GetTopLine( this.control ); }
 			set
 			{
-				Module.SetHandleValue( this.control, value );
-				Module.SetScrollStyle( this.state, value );
+				Module.SetTopLine( this.control, value );
+				Module.ScrollToLine( this.state, value );
 			}
 		}
 		#endregion
