@@ -148,7 +148,7 @@ internal partial class Module
         GetTextMetricsNative(dc, &metrics);
         DeleteObjectNative(SelectGdiObject(dc, (void*)GetStockObjectNative(16)));
         int width = metrics.tmAveCharWidth;
-        int narrow = System.Math.Max(1, width * 80 / 132);
+        int narrow = System.Math.Max(1, width * 80 / RowCells);
         // Slot offsets from 1576, with the width, height factor and underline of each.
         int[] widths = { width, narrow, 2 * width, 2 * narrow, 2 * width, 2 * narrow, width, narrow, 2 * width, 2 * width };
         int[] tall = { 1, 1, 1, 1, 2, 2, 1, 1, 2, 1 };

@@ -907,9 +907,9 @@ internal partial class Module
         ReleaseUnmanaged(control);
         if ((flags & 1) != 0)
         {
-            GlobalFreeNative(((void*)control));
+            GlobalFreeNative(control);
         }
-        return ((void*)control);
+        return control;
     }
 
     /// <summary>
@@ -920,9 +920,9 @@ internal partial class Module
         ReleaseState(state);
         if ((flags & 1) != 0)
         {
-            GlobalFreeNative(((void*)state));
+            GlobalFreeNative(state);
         }
-        return ((void*)state);
+        return state;
     }
 
     /// <summary>
@@ -1139,14 +1139,13 @@ internal partial class Module
             EndPageNative((DeviceContext*)(*((int*)(((byte*)state) + 1268))));
             EndDocNative((DeviceContext*)(*((int*)(((byte*)state) + 1268))));
         }
-        uint font;
         int printerDc = (*((int*)(((byte*)state) + 1268)));
         if (printerDc != 0)
         {
-            // Any printer device context is ended here before the slot is zeroed.
+            // Any printer device context is deleted here before the slot is zeroed.
             DeleteDcNative((DeviceContext*)printerDc);
         }
-        font = ((uint)(*((int*)(((byte*)state) + 1272))));
+        uint font = ((uint)(*((int*)(((byte*)state) + 1272))));
         if (font != 0)
         {
             DeleteObjectNative((void*)font);
@@ -1190,7 +1189,7 @@ internal partial class Module
     /// </summary>
     public static unsafe WindowHandle* CreateTerminalWindow(TerminalState* state, WindowHandle* parent)
     {
-        CreateWindowExNative(128, TerminalClassName, null, 1345323008, 0, 0, -2147483648, 0, parent, null, ModuleInstance, ((void*)state));
+        CreateWindowExNative(128, TerminalClassName, null, 1345323008, 0, 0, -2147483648, 0, parent, null, ModuleInstance, state);
         // The display setting at offset 28 is applied only after creation, because it works with
         // the new window.
         ApplyDisplaySetting(state, (*((int*)(((byte*)state) + 28))));
@@ -1309,9 +1308,9 @@ internal partial class Module
     /// </summary>
     public static unsafe void SetVisibleRowCount(TerminalState* state, int rows)
     {
-        if (rows >= 72)
+        if (rows >= MaximumRows)
         {
-            rows = 72;
+            rows = MaximumRows;
         }
         SetScreenGeometry(state, (*((int*)(((byte*)state) + 7084))), rows - 1, (*((int*)(((byte*)state) + 7116))));
     }
@@ -2010,8 +2009,8 @@ internal partial class Module
 
     public static unsafe void DispatchKeyDown(CUnmanagedPowerVt* control, uint* keyCode, uint* modifierFlags, int repeated)
     {
-        System.Windows.Forms.Keys keyData = ((System.Windows.Forms.Keys)(*((int*)keyCode)));
-        uint modifiers = ((uint)(*((int*)modifierFlags)));
+        System.Windows.Forms.Keys keyData = (System.Windows.Forms.Keys)(*keyCode);
+        uint modifiers = *modifierFlags;
         // Modifier bits 1, 2 and 4 are added to the key as Shift, Control and Alt.
         if ((modifiers & 1) != 0)
         {
@@ -2026,14 +2025,13 @@ internal partial class Module
             keyData = (keyData | System.Windows.Forms.Keys.Alt);
         }
         Dart.PowerTCP.Emulation.VtKeyEventArgs args = new Dart.PowerTCP.Emulation.VtKeyEventArgs(keyData, repeated != 0);
-        System.IntPtr pointer = default(System.IntPtr);
-        pointer = new System.IntPtr((*((int*)(((byte*)control) + 8))));
+        System.IntPtr pointer = new System.IntPtr((*((int*)(((byte*)control) + 8))));
         System.Runtime.InteropServices.GCHandle handle = ((System.Runtime.InteropServices.GCHandle)(pointer));
         ((Dart.PowerTCP.Emulation.Vt)(handle.Target)).OnKeyDown(args);
         // A handled key is cleared to 0 in place, which tells the native side to drop it.
         if (args.Handled)
         {
-            *((int*)keyCode) = 0;
+            *keyCode = 0;
         }
     }
 
@@ -2045,16 +2043,14 @@ internal partial class Module
         {
             WriteBytes(((CPowerVt*)control), data, length);
         }
-        System.IntPtr pointer = default(System.IntPtr);
-        pointer = new System.IntPtr((*((int*)(((byte*)control) + 8))));
+        System.IntPtr pointer = new System.IntPtr((*((int*)(((byte*)control) + 8))));
         System.Runtime.InteropServices.GCHandle handle = ((System.Runtime.InteropServices.GCHandle)(pointer));
         ((Dart.PowerTCP.Emulation.Vt)(handle.Target)).OnVtKeyPress(new Dart.PowerTCP.Emulation.DataEventArgs(data, length));
     }
 
     public static unsafe void DispatchLine(CUnmanagedPowerVt* control, ushort* text, uint length)
     {
-        System.IntPtr pointer = default(System.IntPtr);
-        pointer = new System.IntPtr((*((int*)(((byte*)control) + 8))));
+        System.IntPtr pointer = new System.IntPtr((*((int*)(((byte*)control) + 8))));
         System.Runtime.InteropServices.GCHandle handle = ((System.Runtime.InteropServices.GCHandle)(pointer));
         ((Dart.PowerTCP.Emulation.Vt)(handle.Target)).OnLine(new Dart.PowerTCP.Emulation.LineEventArgs(text, length));
     }
@@ -2064,21 +2060,20 @@ internal partial class Module
     {
         // Allocates a normal GCHandle, which keeps the Vt object alive until UnbindTerminal frees
         // it. Every bind must be paired with exactly one unbind.
-        System.Runtime.InteropServices.GCHandle gcHandle = System.Runtime.InteropServices.GCHandle.Alloc(((object)(terminal)));
+        System.Runtime.InteropServices.GCHandle gcHandle = System.Runtime.InteropServices.GCHandle.Alloc(terminal);
         System.IntPtr pointer = ((System.IntPtr)(gcHandle));
-        (*((int*)(((byte*)handle) + 0))) = pointer.ToInt32();
+        *((int*)handle) = pointer.ToInt32();
         return handle;
     }
 
     public static unsafe void UnbindTerminal(TerminalHandle* handle)
     {
-        System.IntPtr pointer = default(System.IntPtr);
-        pointer = new System.IntPtr((*((int*)(((byte*)handle) + 0))));
+        System.IntPtr pointer = new System.IntPtr(*((int*)handle));
         System.Runtime.InteropServices.GCHandle gcHandle = ((System.Runtime.InteropServices.GCHandle)(pointer));
         // The slot is zeroed after the handle is freed, so a later GetTerminal reads a zero handle
         // rather than a freed one.
         gcHandle.Free();
-        (*((int*)(((byte*)handle) + 0))) = 0;
+        *((int*)handle) = 0;
     }
 
     /// <summary>
@@ -2086,8 +2081,7 @@ internal partial class Module
     /// </summary>
     public static unsafe Dart.PowerTCP.Emulation.Vt GetTerminal(TerminalHandle* handle)
     {
-        System.IntPtr pointer = default(System.IntPtr);
-        pointer = new System.IntPtr((*((int*)(((byte*)handle) + 0))));
+        System.IntPtr pointer = new System.IntPtr(*((int*)handle));
         System.Runtime.InteropServices.GCHandle gcHandle = ((System.Runtime.InteropServices.GCHandle)(pointer));
         return ((Dart.PowerTCP.Emulation.Vt)(gcHandle.Target));
     }

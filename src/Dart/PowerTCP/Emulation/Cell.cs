@@ -79,8 +79,7 @@ namespace Dart.PowerTCP.Emulation
 		{
 			get
 			{
-				Color tmp=color;
-				return tmp;
+				return color;
 			}
 		}
 
@@ -92,8 +91,7 @@ namespace Dart.PowerTCP.Emulation
 		{
 			get
 			{
-				Color tmp=bcolor;
-				return tmp;
+				return bcolor;
 			}
 		}
 

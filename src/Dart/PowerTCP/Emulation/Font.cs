@@ -203,13 +203,11 @@ namespace Dart.PowerTCP.Emulation
 			}
 			else
 			{
-				object o=fontList[i];
-
 				// Same face seen again under another character set: only the charset is recorded,
 				// and the first Font keeps its other attributes.
 				CharSet c = (CharSet)((byte*)pelfe)[23];
 
-				((Font)o).charSetList.Add(c);
+				((Font)fontList[i]).charSetList.Add(c);
 			}
 			return 1;
 		}

@@ -13,7 +13,7 @@ namespace Dart.PowerTCP.Emulation
 	{
 		private EventHandler FontApplyHandler;
 		private FontForm fontForm;
-		private Container c;
+		private Container components;
 
 		/// <summary>
 		/// Adds itself to the given container so the designer disposes it along with the owning
@@ -23,7 +23,7 @@ namespace Dart.PowerTCP.Emulation
 		{
 			this.FontApplyHandler = null;
 			container.Add( this );
-			this.c = new Container();
+			this.components = new Container();
 			this.fontForm = new FontForm();
 			this.fontForm.Apply += new EventHandler( this.OnFormApply );
 		}
@@ -31,7 +31,7 @@ namespace Dart.PowerTCP.Emulation
 		public FontDialog() 
 		{
 			this.FontApplyHandler = null;
-			this.c = new Container();
+			this.components = new Container();
 			this.fontForm = new FontForm();
 			this.fontForm.Apply += new EventHandler( this.OnFormApply );
 		}
@@ -65,13 +65,13 @@ namespace Dart.PowerTCP.Emulation
 		}
 
 		/// <summary>
-		/// The form is destroyed only on explicit disposal; the check on c gates it, not fontForm.
+		/// The form is destroyed only on explicit disposal; the check on components gates it, not fontForm.
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
 			if ( disposing )
 			{
-				if ( this.c != null )
+				if ( this.components != null )
 				{
 					this.fontForm.Destroy();
 				}

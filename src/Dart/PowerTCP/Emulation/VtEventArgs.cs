@@ -31,10 +31,9 @@ namespace Dart.PowerTCP.Emulation {
         public unsafe LineEventArgs(ushort* line, uint count) {
             this.line = new char[count];
             this.line.Initialize();
-            IntPtr ptr = new IntPtr(line);
             // Copies count UTF-16 units into the array; line must point at least that many
             // readable units, and count above int.MaxValue wraps negative when cast.
-            Marshal.Copy(ptr, this.line, 0, (int)count);
+            Marshal.Copy(new IntPtr(line), this.line, 0, (int)count);
         }
 
         public char[] Line {
