@@ -1243,7 +1243,7 @@ internal partial class Module
         // holds a concrete color.
         if ((color & 2147483648u) != 0)
         {
-            color = GetSysColorNative(((int)(((ushort)(color)))));
+            color = GetSysColorNative((ushort)color);
         }
         *((int*)(((byte*)state) + 1300)) = (int)CreateSolidBrushNative(color);
         // The return value of this call is not used.
@@ -1269,7 +1269,7 @@ internal partial class Module
         }
         if ((color & 2147483648u) != 0)
         {
-            color = GetSysColorNative(((int)(((ushort)(color)))));
+            color = GetSysColorNative((ushort)color);
         }
         *((int*)(((byte*)state) + 1304)) = (int)CreateSolidBrushNative(SetBkColorNative(dc, color));
         SetTextBackColorNative(dc, color);
@@ -1559,7 +1559,7 @@ internal partial class Module
         // is converted later, inside SetBackgroundBrush.
         if ((foreground & 2147483648u) != 0)
         {
-            foreground = GetSysColorNative(((int)(((ushort)(foreground)))));
+            foreground = GetSysColorNative((ushort)foreground);
         }
         // The background index occupies bits 28 to 31, so index 8 equals 2147483648. That value
         // also has the top bit set that marks a system color, so the brush setter passes it
@@ -1629,7 +1629,7 @@ internal partial class Module
             // factor above 1 wraps instead of clamping. For example, 200 * 1.5 = 300 becomes 300 &
             // 255 = 44. Only cells without bit 131072 are scaled, so highlighted text keeps its
             // full intensity.
-            text = (((((uint)(double)((byte)(text >> 16) * dimFactor)) & 255u) << 8 | (((uint)(double)((byte)(text >> 8) * dimFactor)) & 255u)) << 8) | (((uint)(double)((byte)text * dimFactor)) & 255u);
+            text = (((((uint)((byte)(text >> 16) * dimFactor)) & 255u) << 8 | (((uint)((byte)(text >> 8) * dimFactor)) & 255u)) << 8) | (((uint)((byte)text * dimFactor)) & 255u);
         }
         // The blink adjustment runs only when the cell carries bit 262144 and the state flag at
         // offset 6740 is nonzero. A reversed cell adjusts its background; any other cell adjusts
@@ -1678,7 +1678,7 @@ internal partial class Module
                     }
                     else
                     {
-                        back = (((((uint)(double)(blue * blinkFactor)) & 255u) << 8 | (((uint)(double)(green * blinkFactor)) & 255u)) << 8) | (((uint)(double)(red * blinkFactor)) & 255u);
+                        back = (((((uint)(blue * blinkFactor)) & 255u) << 8 | (((uint)(green * blinkFactor)) & 255u)) << 8) | (((uint)(red * blinkFactor)) & 255u);
                     }
                 }
             }
@@ -1712,7 +1712,7 @@ internal partial class Module
                 }
                 else
                 {
-                    text = (((((uint)(double)(blue * blinkFactor)) & 255u) << 8 | (((uint)(double)(green * blinkFactor)) & 255u)) << 8) | (((uint)(double)(red * blinkFactor)) & 255u);
+                    text = (((((uint)(blue * blinkFactor)) & 255u) << 8 | (((uint)(green * blinkFactor)) & 255u)) << 8) | (((uint)(red * blinkFactor)) & 255u);
                 }
             }
         }
@@ -1729,7 +1729,7 @@ internal partial class Module
         }
         if (((int)(back)) != defaultBack)
         {
-            back = (((((uint)(double)((byte)(back >> 16) * dimFactor)) & 255u) << 8 | (((uint)(double)((byte)(back >> 8) * dimFactor)) & 255u)) << 8) | (((uint)(double)((byte)back * dimFactor)) & 255u);
+            back = (((((uint)((byte)(back >> 16) * dimFactor)) & 255u) << 8 | (((uint)((byte)(back >> 8) * dimFactor)) & 255u)) << 8) | (((uint)((byte)back * dimFactor)) & 255u);
         }
         // The background brush is set before the foreground brush. Both calls replace and free any
         // brush already stored at offsets 1304 and 1300.

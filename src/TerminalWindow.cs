@@ -13,8 +13,7 @@ internal class TerminalWindow : NativeWindow
 	public unsafe TerminalWindow( WindowHandle* hwnd, Vt vt )
 	{
 		this.vt = vt;
-		IntPtr handle = new IntPtr( (void*)hwnd );
-		base.AssignHandle( handle );
+		base.AssignHandle( new IntPtr( hwnd ) );
 	}
 
 	protected override void WndProc( ref Message m )
